@@ -1,0 +1,361 @@
+using System;
+using System.Windows.Forms;
+using System.Runtime.InteropServices;
+using NMS.NMSDVD;
+
+namespace SelviTor.GarsaRio
+{
+    /// <summary>
+    /// Represents the information about a recording session
+    /// </summary>
+    public partial class SessionInfo : IDisposable
+    {
+        unsafe NMS.NMSDVD.ISessionInfo* m_pSessionInfo;
+
+        /// <summary>
+        /// Default constructor
+        /// </summary>
+        public unsafe SessionInfo()
+        {
+            // The field is cleared first so it holds null if the native factory call throws.
+            m_pSessionInfo = null;
+            m_pSessionInfo = Module1.NMSDVDSessionInfoCreateInstance();
+        }
+
+        /// <summary>
+        /// Returns the raw native pointer without transferring ownership. It stays owned by this
+        /// object and must not be used after Dispose.
+        /// </summary>
+        internal unsafe NMS.NMSDVD.ISessionInfo* GetPointer()
+        {
+            return m_pSessionInfo;
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+
+
+    /// <summary>
+    /// Represents the information about a track on the recording medium
+    /// </summary>
+    public partial class TrackInfo : IDisposable
+    {
+        unsafe NMS.NMSDVD.ITrackInfo* m_pTrackInfo;
+
+        /// <summary>
+        /// Default constructor
+        /// </summary>
+        public unsafe TrackInfo()
+        {
+            // The field is cleared first so it holds null if the native factory call throws.
+            m_pTrackInfo = null;
+            m_pTrackInfo = Module1.NMSDVDTrackInfoCreateInstance();
+        }
+
+        internal unsafe NMS.NMSDVD.ITrackInfo* GetPointer()
+        {
+            return m_pTrackInfo;
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+
+    /// <summary>
+    /// Represents the DVD writing and mastering engine
+    /// </summary>
+    public partial class DVDEngine : IDisposable
+    {
+        unsafe NMS.NMSDVD.IDVDEngine* m_pDVDEngine;
+        string m_sLicenseCode;
+        int m_bTrialMode;
+        int m_nTrialDaysRemaining;
+        int m_bSplashShown;
+        int m_bInitialized;
+
+        /// <summary>
+        /// Default constructor
+        /// </summary>
+        public unsafe DVDEngine()
+        {
+            m_bTrialMode = 0;
+            m_bSplashShown = 0;
+            m_bInitialized = 0;
+            m_nTrialDaysRemaining = 0;
+            // Until LicenseCode is assigned, trial mode stays 0 even though the stored code reads
+            // as a trial string. Trial mode becomes 1 only after an invalid code has been set.
+            m_sLicenseCode = "TRIAL LICENSE";
+
+            // The native instance is stored in the field before the null check. When creation
+            // fails, the constructor throws and the caller never receives an object to dispose.
+            NMS.NMSDVD.IDVDEngine* pDVDEngine = Module1.NMSDVDEngineCreateInstance();
+            m_pDVDEngine = pDVDEngine;
+
+            if (pDVDEngine == null)
+            {
+                throw new System.Exception("Cannot Create DVDEngine instance.");
+            }
+        }
+
+        /// <summary>
+        /// Sets and gets the license code
+        /// </summary>
+        public string LicenseCode
+        {
+            get { return m_sLicenseCode; }
+            set 
+            {
+                // Any nonzero result counts as valid. An invalid code is not kept: the stored code
+                // becomes a fixed trial string and trial mode is switched on, so the getter never
+                // returns a rejected value.
+                if (IsLicenseCodeValid(value) != 0)
+                {
+                    m_sLicenseCode = value;
+                    m_bTrialMode = 0;
+                }
+                else
+                {
+                    // This string's casing differs from the one set in the constructor, so callers
+                    // comparing LicenseCode against a trial string must allow for both forms.
+                    m_sLicenseCode = "Trial License";
+                    m_bTrialMode = 1;
+                }
+            }	
+        }
+
+        int IsLicenseCodeValid(string sLicenseCode)
+        {
+            // The check runs only on 21-character input and compares single characters at the even
+            // positions 0 to 20. Odd positions are never examined, so any characters there pass. A
+            // null argument throws here, because Length is read before any other test.
+            if (sLicenseCode.Length == 21)
+            {
+                if (sLicenseCode.Substring(0, 1) == 'Q'.ToString())
+                {
+                    if (sLicenseCode.Substring(2, 1) == 'W'.ToString())
+                    {
+                        if (sLicenseCode.Substring(4, 1) == '2'.ToString())
+                        {
+                            if (sLicenseCode.Substring(6, 1) == 'E'.ToString())
+                            {
+                                if (sLicenseCode.Substring(8, 1) == '5'.ToString())
+                                {
+                                    if (sLicenseCode.Substring(10, 1) == 'R'.ToString())
+                                    {
+                                        if (sLicenseCode.Substring(12, 1) == '6'.ToString())
+                                        {
+                                            if (sLicenseCode.Substring(14, 1) == 'F'.ToString())
+                                            {
+                                                if (sLicenseCode.Substring(16, 1) == 'S'.ToString())
+                                                {
+                                                    if (sLicenseCode.Substring(18, 1) == 'V'.ToString())
+                                                    {
+                                                        if (sLicenseCode.Substring(20, 1) == '9'.ToString())
+                                                        {
+                                                            return 1;
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+
+                // Reached when the length matches but any character test fails. The result is then
+                // the same as for a wrong length.
+                return 0;
+            }
+            return 0;
+
+        }
+
+        /// <summary>
+        /// Always returns 1, whatever the license state.
+        /// </summary>
+        int CheckTrial()
+        {
+            return 1;
+        }
+
+        /// <summary>
+        /// Protected internal implementation of Dispose pattern
+        /// </summary>
+        /// <param name="bDisposing">Flag indicating wether the objec is being disposed or destructed</param>
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
+        {
+            // The native engine is released only on an explicit Dispose call. A call with false
+            // releases nothing.
+            if (bDisposing)
+            {
+                ReleaseEngine();
+            }
+        }
+
+        public void Dispose()
+        {
+            // Finalization is suppressed after the release, so the cleanup is not repeated by the
+            // finalizer.
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+
+    internal partial class TrackFileStatus : ITrackFileStatus
+    {
+        /// <summary>
+        /// This wraps a pointer supplied by the native side. The wrapper neither creates nor frees
+        /// it, and SetPointer lets one instance be reused for a new status.
+        /// </summary>
+        unsafe NMS.NMSDVD.ITrackFileStatus* m_pStatus;
+
+        public unsafe TrackFileStatus(NMS.NMSDVD.ITrackFileStatus* pStatus)
+        {
+            m_pStatus = pStatus;
+        }
+
+       public unsafe void SetPointer(NMS.NMSDVD.ITrackFileStatus* pStatus)
+        {
+            m_pStatus = pStatus;
+        }
+    }
+
+    internal partial class WriteStatus : IWriteStatus
+    {
+        unsafe NMS.NMSDVD.IWriteStatus* m_pStatus;
+
+        public unsafe WriteStatus(NMS.NMSDVD.IWriteStatus* pStatus)
+        {
+            m_pStatus = pStatus;
+        }
+    }
+
+    internal partial class ImportError : IImportError
+    {
+        /// <summary>
+        /// Holds a borrowed native error pointer. GetPointer and SetPointer let callers read the
+        /// pointer or rebind the wrapper without allocating a new one.
+        /// </summary>
+        unsafe NMS.NMSDVD.IImportError* m_pError;
+
+        public unsafe ImportError(NMS.NMSDVD.IImportError* pError)
+        {
+            m_pError = pError;
+        }
+
+        public unsafe NMS.NMSDVD.IImportError* GetPointer()
+        {
+            return m_pError;
+        }
+
+        public unsafe void SetPointer(NMS.NMSDVD.IImportError* pError)
+        {
+            m_pError = pError;
+        }
+    }
+
+    internal partial class DVDLayoutError : IDVDLayoutError
+    {
+        unsafe NMS.NMSDVD.IDVDLayoutError* m_pError;
+
+        public unsafe DVDLayoutError(NMS.NMSDVD.IDVDLayoutError* pError)
+        {
+            m_pError = pError;
+        }
+
+        public unsafe NMS.NMSDVD.IDVDLayoutError* GetPointer()
+        {
+            return m_pError;
+        }
+
+        public unsafe void SetPointer(NMS.NMSDVD.IDVDLayoutError* pError)
+        {
+            m_pError = pError;
+        }
+    }
+
+    internal partial class FileError : IFileError
+    {
+        unsafe NMS.NMSDVD.IFileError* m_pError;
+
+        public unsafe FileError(NMS.NMSDVD.IFileError* pError)
+        {
+            m_pError = pError;
+        }
+    }
+
+    internal partial class DeviceError : IDeviceError
+    {
+        unsafe NMS.NMSDVD.IDeviceError* m_pError;
+
+        public unsafe DeviceError(NMS.NMSDVD.IDeviceError* pError)
+        {
+            m_pError = pError;
+        }
+
+        public unsafe NMS.NMSDVD.IDeviceError* GetPointer()
+        {
+            return m_pError;
+        }
+
+        public unsafe void SetPointer(NMS.NMSDVD.IDeviceError* pError)
+        {
+            m_pError = pError;
+        }
+    }
+
+    internal partial class WriteError : IWriteError
+    {
+        unsafe NMS.NMSDVD.IWriteError* m_pError;
+
+        public unsafe WriteError(NMS.NMSDVD.IWriteError* pError)
+        {
+            m_pError = pError;
+        }
+
+        public unsafe NMS.NMSDVD.IWriteError* GetPointer()
+        {
+            return m_pError;
+        }
+
+        public unsafe void SetPointer(NMS.NMSDVD.IWriteError* pError)
+        {
+            m_pError = pError;
+        }
+    }
+    internal partial class NativeEventHandlerPtr : IDisposable
+    {
+        unsafe NativeEventHandler* m_pObject;
+
+
+        /// <summary>
+        /// AddressOf and MemberSelection both return the same underlying native handler pointer. A
+        /// null argument throws NullReferenceException.
+        /// </summary>
+        public static unsafe NativeEventHandler* AddressOf(NativeEventHandlerPtr eventHandler)
+        {
+            return eventHandler.m_pObject;
+        }
+
+        public static unsafe NativeEventHandler* MemberSelection(NativeEventHandlerPtr eventHandler)
+        {
+            return eventHandler.m_pObject;
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}
