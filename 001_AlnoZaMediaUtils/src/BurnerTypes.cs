@@ -37,7 +37,7 @@ namespace AlnoZa.MediaUtils
 
             switch (type)
             {
-                case IDiscInfo.eMediaType.CDROM:
+                case IDiscInfo.eMediaType.mtCDROM:
                     discInfo.Name = "CD-ROM";
                     // Pressed (ROM) discs get capacity 0 since nothing can be written to them, but
                     // they keep their family index.
@@ -46,7 +46,7 @@ namespace AlnoZa.MediaUtils
 
                     break;
 
-                case IDiscInfo.eMediaType.CDR:
+                case IDiscInfo.eMediaType.mtCDR:
                     discInfo.Name = "CD-R";
                     // CD_SIZE is in megabytes, so it is multiplied only twice: 703 * 1024 * 1024 =
                     // 737,148,928 bytes, which still fits the int arithmetic before it becomes a
@@ -56,21 +56,21 @@ namespace AlnoZa.MediaUtils
 
                     break;
 
-                case IDiscInfo.eMediaType.CDRW:
+                case IDiscInfo.eMediaType.mtCDRW:
                     discInfo.Name = "CD-RW";
                     discInfo.Capacity = CD_SIZE * 1024 * 1024;
                     discInfo.TypeIndex = 0;
 
                     break;
 
-                case IDiscInfo.eMediaType.DVDROM:
+                case IDiscInfo.eMediaType.mtDVDROM:
                     discInfo.Name = "DVD-ROM";
                     discInfo.Capacity = 0;
                     discInfo.TypeIndex = 1;
 
                     break;
 
-                case IDiscInfo.eMediaType.DVDRAM:
+                case IDiscInfo.eMediaType.mtDVDRAM:
                     discInfo.Name = "DVD-RAM";
                     // DVD-RAM uses its own literal size and shares index -2 with unknown media, so
                     // callers that match on the index cannot tell the two apart.
@@ -79,21 +79,21 @@ namespace AlnoZa.MediaUtils
 
                     break;
 
-                case IDiscInfo.eMediaType.DVDDashR:
+                case IDiscInfo.eMediaType.mtDVDR:
                     discInfo.Name = "DVD-R";
                     discInfo.Capacity = DVD_SIZE * 1024 * 1024 * 1024;
                     discInfo.TypeIndex = 1;
 
                     break;
 
-                case IDiscInfo.eMediaType.DVDDashRW:
+                case IDiscInfo.eMediaType.mtDVDRW:
                     discInfo.Name = "DVD-RW";
                     discInfo.Capacity = DVD_SIZE * 1024 * 1024 * 1024;
                     discInfo.TypeIndex = 1;
 
                     break;
 
-                case IDiscInfo.eMediaType.DVDDashR_DL:
+                case IDiscInfo.eMediaType.mtDVDR_DUAL:
                     discInfo.Name = "DVD-R Dual Layer";
                     discInfo.Capacity = DL_DVD_SIZE * 1024 * 1024 * 1024;
                     // Index 2 marks dual layer DVDs apart from the single layer group 1, even
@@ -102,49 +102,49 @@ namespace AlnoZa.MediaUtils
 
                     break;
 
-                case IDiscInfo.eMediaType.DVDPlusRW:
+                case IDiscInfo.eMediaType.mtDVDPRW:
                     discInfo.Name = "DVD+RW";
                     discInfo.Capacity = DVD_SIZE * 1024 * 1024 * 1024;
                     discInfo.TypeIndex = 1;
                     
                     break;
 
-                case IDiscInfo.eMediaType.DVDPlusR:
+                case IDiscInfo.eMediaType.mtDVDPR:
                     discInfo.Name = "DVD+R";
                     discInfo.Capacity = DVD_SIZE * 1024 * 1024 * 1024;
                     discInfo.TypeIndex = 1;
                     
                     break;
 
-                case IDiscInfo.eMediaType.DVDPlusR_DL:
+                case IDiscInfo.eMediaType.mtDVDPR_DUAL:
                     discInfo.Name = "DVD+R Dual Layer";
                     discInfo.Capacity = DL_DVD_SIZE * 1024 * 1024 * 1024;
                     discInfo.TypeIndex = 2;
 
                     break;
 
-                case IDiscInfo.eMediaType.BDR:
+                case IDiscInfo.eMediaType.mtBDR:
                     discInfo.Name = "BD-R (Blu-Ray)";
                     discInfo.Capacity = BD_SIZE * 1024 * 1024 * 1024;
                     discInfo.TypeIndex = 3;
                     
                     break;
 
-                case IDiscInfo.eMediaType.BDRE:
+                case IDiscInfo.eMediaType.mtBDRE:
                     discInfo.Name = "BD-RE (Blu-Ray)";
                     discInfo.Capacity = BD_SIZE * 1024 * 1024 * 1024;
                     discInfo.TypeIndex = 3;
 
                     break;
 
-                case IDiscInfo.eMediaType.BDROM:
+                case IDiscInfo.eMediaType.mtBDROM:
                     discInfo.Name = "BD-ROM (Blu-Ray)";
                     discInfo.Capacity = 0;
                     discInfo.TypeIndex = 3;
 
                     break;
 
-                case IDiscInfo.eMediaType.NONE:
+                case IDiscInfo.eMediaType.mtNOT_LOADED:
                     discInfo.Name = "No Media";
                     discInfo.Capacity = 0;
                     // -1 is kept only for an empty drive; the other "not usable" cases use -2.

@@ -209,11 +209,11 @@ namespace AlnoZa.MediaUtils
                 if (elm != null)
                     cur.Bitrate = Int32.Parse(elm.InnerText);
 
-                elm = node.SelectSingleNode("Comment");
-                // The Comment element is stored as Audioformat, and the AudioFormat element below
-                // is stored as Audiobitrate; element names and fields do not match one to one.
+                elm = node.SelectSingleNode("AudioBitrate");
+                // Like every other element, AudioBitrate is stored as Audiobitrate and the
+                // AudioFormat element below as Audioformat.
                 if (elm != null)
-                    cur.Audioformat = Int32.Parse(elm.InnerText);
+                    cur.Audiobitrate = Int32.Parse(elm.InnerText);
 
                 elm = node.SelectSingleNode("AudioFrequency");
                 if (elm != null)
@@ -239,7 +239,7 @@ namespace AlnoZa.MediaUtils
 
                 elm = node.SelectSingleNode("AudioFormat");
                 if (elm != null)
-                    cur.Audiobitrate = Int32.Parse(elm.InnerText);
+                    cur.Audioformat = Int32.Parse(elm.InnerText);
 
                 elm = node.SelectSingleNode("VideoType");
                 if (elm != null)

@@ -12,8 +12,7 @@ namespace SelviTor.GarsaRio
     internal class ManagedEventHandler : IDisposable
     {
         /// <summary>
-        /// Raw pointer to the native handler struct; readonly and never assigned in this class, so
-        /// it stays at its default unless set elsewhere.
+        /// Raw pointer to the native handler struct, made by the constructor.
         /// </summary>
         readonly unsafe NativeEventHandler * m_NativeEventHandler;
 
@@ -61,6 +60,36 @@ namespace SelviTor.GarsaRio
         public OnEraseStatusEventHandler m_OnEraseStatusEventHandler;
         public OnEraseErrorEventHandler m_OnEraseErrorEventHandler;
         public OnAVStatusEventHandler m_OnAVStatusEventHandler;
+
+        /// <summary>
+        /// Creates the args objects and the native handler, whose slots all hold this object's
+        /// handle.
+        /// </summary>
+        public unsafe ManagedEventHandler()
+        {
+            m_ImageIDEventArgs = new ImageIDEventArgs();
+            m_FileLayout_DataItemEventArgs = new FileLayout_DataItemEventArgs();
+            m_FileLayout_ItemReplaceFileEventArgs = new FileLayout_ItemReplaceFileEventArgs();
+            m_DataImage_OnFileVerifyStartEventArgs = new DataImage_OnFileVerifyStartEventArgs();
+            m_DataImage_OnFileVerifyEventArgs = new DataImage_OnFileVerifyEventArgs();
+            m_DataImage_OnFileVerifyCompleteEventArgs = new DataImage_OnFileVerifyCompleteEventArgs();
+            m_OnWriteStatusEventArgs = new OnWriteStatusEventArgs();
+            m_OnTrackFileWarningEventArgs = new OnTrackFileWarningEventArgs();
+            m_OnTrackFileStatusEventArgs = new OnTrackFileStatusEventArgs();
+            m_OnWriteErrorEventArgs = new OnWriteErrorEventArgs();
+            m_OnEraseStatusEventArgs = new OnEraseStatusEventArgs();
+            m_OnEraseErrorEventArgs = new OnEraseErrorEventArgs();
+            m_OnAVStatusEventArgs = new OnAVStatusEventArgs();
+
+            int hThis = GCHandle.ToIntPtr(GCHandle.Alloc(this)).ToInt32();
+            m_NativeEventHandler = (NativeEventHandler*)Marshal.AllocHGlobal(sizeof(NativeEventHandler));
+            m_NativeEventHandler->m_nReserved = 0;
+            m_NativeEventHandler->m_hAudioVideoSink = hThis;
+            m_NativeEventHandler->m_hEraseStatusSink = hThis;
+            m_NativeEventHandler->m_hWriteStatusSink = hThis;
+            m_NativeEventHandler->m_hDataVerifySink = hThis;
+            m_NativeEventHandler->m_hFileLayoutSink = hThis;
+        }
 
         public unsafe NativeEventHandler * GetNativeEventHandler()
         {
@@ -148,10 +177,9 @@ namespace SelviTor.GarsaRio
             {
                 m_FileLayout_ItemReplaceFileEventArgs.imageID = ulImageID;
                 m_FileLayout_ItemReplaceFileEventArgs.dataItem = new DataItem(pItem);
-                // The native path is read as a string using the platform's default character set,
-                // which on Windows is UTF-16.
+                // The native path is a UTF-16 string.
                 IntPtr ptr = new IntPtr(sNewSourcePath);
-                m_FileLayout_ItemReplaceFileEventArgs.newSourcePath = Marshal.PtrToStringAuto(ptr);
+                m_FileLayout_ItemReplaceFileEventArgs.newSourcePath = Marshal.PtrToStringUni(ptr);
                 // Only exactly 1 counts as true on the way in; any other nonzero value reads as
                 // false.
                 bTemp = (*bReplace == 1);
@@ -323,7 +351,7 @@ namespace SelviTor.GarsaRio
             {
                 m_OnAVStatusEventArgs.imageID = ulImageID;
                 IntPtr ptr = new IntPtr(sFilename);
-                m_OnAVStatusEventArgs.filename = Marshal.PtrToStringAuto(ptr);
+                m_OnAVStatusEventArgs.filename = Marshal.PtrToStringUni(ptr);
                 m_OnAVStatusEventArgs.progress = nProgress;
                 m_OnAVStatusEventArgs.track = nTrack;
                 bTemp = (*bCancel == 1);
@@ -331,6 +359,30 @@ namespace SelviTor.GarsaRio
                 m_OnAVStatusEventHandler(this, m_OnAVStatusEventArgs);
                 bTemp = (m_OnAVStatusEventArgs.cancel == true);
                 *bCancel = (bTemp == true) ? 1 : 0;
+            }
+        }
+
+        public unsafe void OnEraseStatus(
+   QUASAREN.BRADETOR.IDevice * pDevice,
+   QUASAREN.BRADETOR.IEraseStatusSink.eEraseStatusCode status,
+   int nProgress)
+        {
+            if (m_OnEraseStatusEventHandler != null)
+            {
+                m_OnEraseStatusEventArgs.status = (OnEraseStatusEventArgs.eEraseStatusCode)status;
+                m_OnEraseStatusEventArgs.progress = nProgress;
+                m_OnEraseStatusEventHandler(this, m_OnEraseStatusEventArgs);
+            }
+        }
+
+        public unsafe void OnEraseError(
+   QUASAREN.BRADETOR.IDevice * pDevice,
+   QUASAREN.BRADETOR.IDeviceError * pError)
+        {
+            if (m_OnEraseErrorEventHandler != null)
+            {
+                m_OnEraseErrorEventArgs.error = new DeviceError(pError);
+                m_OnEraseErrorEventHandler(this, m_OnEraseErrorEventArgs);
             }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using NMS.NMSDVD;
+using QUASAREN.BRADETOR;
 
 namespace SelviTor.GarsaRio
 {
@@ -10,7 +10,7 @@ namespace SelviTor.GarsaRio
     /// </summary>
     public partial class SessionInfo : IDisposable
     {
-        unsafe NMS.NMSDVD.ISessionInfo* m_pSessionInfo;
+        unsafe QUASAREN.BRADETOR.ISessionInfo* m_pSessionInfo;
 
         /// <summary>
         /// Default constructor
@@ -26,7 +26,7 @@ namespace SelviTor.GarsaRio
         /// Returns the raw native pointer without transferring ownership. It stays owned by this
         /// object and must not be used after Dispose.
         /// </summary>
-        internal unsafe NMS.NMSDVD.ISessionInfo* GetPointer()
+        internal unsafe QUASAREN.BRADETOR.ISessionInfo* GetPointer()
         {
             return m_pSessionInfo;
         }
@@ -44,7 +44,7 @@ namespace SelviTor.GarsaRio
     /// </summary>
     public partial class TrackInfo : IDisposable
     {
-        unsafe NMS.NMSDVD.ITrackInfo* m_pTrackInfo;
+        unsafe QUASAREN.BRADETOR.ITrackInfo* m_pTrackInfo;
 
         /// <summary>
         /// Default constructor
@@ -56,7 +56,7 @@ namespace SelviTor.GarsaRio
             m_pTrackInfo = Module1.NMSDVDTrackInfoCreateInstance();
         }
 
-        internal unsafe NMS.NMSDVD.ITrackInfo* GetPointer()
+        internal unsafe QUASAREN.BRADETOR.ITrackInfo* GetPointer()
         {
             return m_pTrackInfo;
         }
@@ -73,7 +73,7 @@ namespace SelviTor.GarsaRio
     /// </summary>
     public partial class DVDEngine : IDisposable
     {
-        unsafe NMS.NMSDVD.IDVDEngine* m_pDVDEngine;
+        unsafe QUASAREN.BRADETOR.IDVDEngine* m_pDVDEngine;
         string m_sLicenseCode;
         int m_bTrialMode;
         int m_nTrialDaysRemaining;
@@ -95,7 +95,7 @@ namespace SelviTor.GarsaRio
 
             // The native instance is stored in the field before the null check. When creation
             // fails, the constructor throws and the caller never receives an object to dispose.
-            NMS.NMSDVD.IDVDEngine* pDVDEngine = Module1.NMSDVDEngineCreateInstance();
+            QUASAREN.BRADETOR.IDVDEngine* pDVDEngine = Module1.NMSDVDEngineCreateInstance();
             m_pDVDEngine = pDVDEngine;
 
             if (pDVDEngine == null)
@@ -217,14 +217,14 @@ namespace SelviTor.GarsaRio
         /// This wraps a pointer supplied by the native side. The wrapper neither creates nor frees
         /// it, and SetPointer lets one instance be reused for a new status.
         /// </summary>
-        unsafe NMS.NMSDVD.ITrackFileStatus* m_pStatus;
+        unsafe QUASAREN.BRADETOR.ITrackFileStatus* m_pStatus;
 
-        public unsafe TrackFileStatus(NMS.NMSDVD.ITrackFileStatus* pStatus)
+        public unsafe TrackFileStatus(QUASAREN.BRADETOR.ITrackFileStatus* pStatus)
         {
             m_pStatus = pStatus;
         }
 
-       public unsafe void SetPointer(NMS.NMSDVD.ITrackFileStatus* pStatus)
+       public unsafe void SetPointer(QUASAREN.BRADETOR.ITrackFileStatus* pStatus)
         {
             m_pStatus = pStatus;
         }
@@ -232,9 +232,9 @@ namespace SelviTor.GarsaRio
 
     internal partial class WriteStatus : IWriteStatus
     {
-        unsafe NMS.NMSDVD.IWriteStatus* m_pStatus;
+        unsafe QUASAREN.BRADETOR.IWriteStatus* m_pStatus;
 
-        public unsafe WriteStatus(NMS.NMSDVD.IWriteStatus* pStatus)
+        public unsafe WriteStatus(QUASAREN.BRADETOR.IWriteStatus* pStatus)
         {
             m_pStatus = pStatus;
         }
@@ -246,19 +246,19 @@ namespace SelviTor.GarsaRio
         /// Holds a borrowed native error pointer. GetPointer and SetPointer let callers read the
         /// pointer or rebind the wrapper without allocating a new one.
         /// </summary>
-        unsafe NMS.NMSDVD.IImportError* m_pError;
+        unsafe QUASAREN.BRADETOR.IImportError* m_pError;
 
-        public unsafe ImportError(NMS.NMSDVD.IImportError* pError)
+        public unsafe ImportError(QUASAREN.BRADETOR.IImportError* pError)
         {
             m_pError = pError;
         }
 
-        public unsafe NMS.NMSDVD.IImportError* GetPointer()
+        public unsafe QUASAREN.BRADETOR.IImportError* GetPointer()
         {
             return m_pError;
         }
 
-        public unsafe void SetPointer(NMS.NMSDVD.IImportError* pError)
+        public unsafe void SetPointer(QUASAREN.BRADETOR.IImportError* pError)
         {
             m_pError = pError;
         }
@@ -266,19 +266,19 @@ namespace SelviTor.GarsaRio
 
     internal partial class DVDLayoutError : IDVDLayoutError
     {
-        unsafe NMS.NMSDVD.IDVDLayoutError* m_pError;
+        unsafe QUASAREN.BRADETOR.IDVDLayoutError* m_pError;
 
-        public unsafe DVDLayoutError(NMS.NMSDVD.IDVDLayoutError* pError)
+        public unsafe DVDLayoutError(QUASAREN.BRADETOR.IDVDLayoutError* pError)
         {
             m_pError = pError;
         }
 
-        public unsafe NMS.NMSDVD.IDVDLayoutError* GetPointer()
+        public unsafe QUASAREN.BRADETOR.IDVDLayoutError* GetPointer()
         {
             return m_pError;
         }
 
-        public unsafe void SetPointer(NMS.NMSDVD.IDVDLayoutError* pError)
+        public unsafe void SetPointer(QUASAREN.BRADETOR.IDVDLayoutError* pError)
         {
             m_pError = pError;
         }
@@ -286,9 +286,9 @@ namespace SelviTor.GarsaRio
 
     internal partial class FileError : IFileError
     {
-        unsafe NMS.NMSDVD.IFileError* m_pError;
+        unsafe QUASAREN.BRADETOR.IFileError* m_pError;
 
-        public unsafe FileError(NMS.NMSDVD.IFileError* pError)
+        public unsafe FileError(QUASAREN.BRADETOR.IFileError* pError)
         {
             m_pError = pError;
         }
@@ -296,19 +296,19 @@ namespace SelviTor.GarsaRio
 
     internal partial class DeviceError : IDeviceError
     {
-        unsafe NMS.NMSDVD.IDeviceError* m_pError;
+        unsafe QUASAREN.BRADETOR.IDeviceError* m_pError;
 
-        public unsafe DeviceError(NMS.NMSDVD.IDeviceError* pError)
+        public unsafe DeviceError(QUASAREN.BRADETOR.IDeviceError* pError)
         {
             m_pError = pError;
         }
 
-        public unsafe NMS.NMSDVD.IDeviceError* GetPointer()
+        public unsafe QUASAREN.BRADETOR.IDeviceError* GetPointer()
         {
             return m_pError;
         }
 
-        public unsafe void SetPointer(NMS.NMSDVD.IDeviceError* pError)
+        public unsafe void SetPointer(QUASAREN.BRADETOR.IDeviceError* pError)
         {
             m_pError = pError;
         }
@@ -316,19 +316,19 @@ namespace SelviTor.GarsaRio
 
     internal partial class WriteError : IWriteError
     {
-        unsafe NMS.NMSDVD.IWriteError* m_pError;
+        unsafe QUASAREN.BRADETOR.IWriteError* m_pError;
 
-        public unsafe WriteError(NMS.NMSDVD.IWriteError* pError)
+        public unsafe WriteError(QUASAREN.BRADETOR.IWriteError* pError)
         {
             m_pError = pError;
         }
 
-        public unsafe NMS.NMSDVD.IWriteError* GetPointer()
+        public unsafe QUASAREN.BRADETOR.IWriteError* GetPointer()
         {
             return m_pError;
         }
 
-        public unsafe void SetPointer(NMS.NMSDVD.IWriteError* pError)
+        public unsafe void SetPointer(QUASAREN.BRADETOR.IWriteError* pError)
         {
             m_pError = pError;
         }
@@ -350,6 +350,12 @@ namespace SelviTor.GarsaRio
         public static unsafe NativeEventHandler* MemberSelection(NativeEventHandlerPtr eventHandler)
         {
             return eventHandler.m_pObject;
+        }
+
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
+        {
+            Marshal.FreeHGlobal(new IntPtr(m_pObject));
+            m_pObject = null;
         }
 
         public void Dispose()

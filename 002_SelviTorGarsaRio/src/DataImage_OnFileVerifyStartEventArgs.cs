@@ -1,0 +1,7 @@
+namespace SelviTor.GarsaRio
+{
+    public class DataImage_OnFileVerifyStartEventArgs : ImageIDEventArgs
+    {
+        public uint fileCount;
+    }
+}

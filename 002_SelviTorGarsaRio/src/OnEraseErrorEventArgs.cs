@@ -1,0 +1,9 @@
+using System;
+
+namespace SelviTor.GarsaRio
+{
+    public class OnEraseErrorEventArgs : EventArgs
+    {
+        public IDeviceError error;
+    }
+}

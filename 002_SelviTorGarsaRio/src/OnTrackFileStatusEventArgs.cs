@@ -1,0 +1,7 @@
+namespace SelviTor.GarsaRio
+{
+    public class OnTrackFileStatusEventArgs : ImageIDEventArgs
+    {
+        public ITrackFileStatus status;
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelviTor.GarsaRio
+{
+    public class OnWriteErrorEventArgs : ImageIDEventArgs
+    {
+        public IWriteError error;
+    }
+}
