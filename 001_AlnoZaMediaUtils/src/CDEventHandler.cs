@@ -19,13 +19,15 @@ namespace AlnoZa.MediaUtils
         public CDEventHandler(CDInsertRemoveEventHandler cdInsertEventHandler, CDInsertRemoveEventHandler cdRemoveEventHandler)
         {
             ManagementEventWatcher watcher = null;
-            ManagementOperationObserver maga = new ManagementOperationObserver();
-
-            ConnectionOptions ops = new ConnectionOptions();
-            ops.EnablePrivileges = true;
-            ManagementScope msc = new ManagementScope(@"root\CIMV2", ops);
             try
             {
+                // The connection is set up inside the try as well: where there is no WMI, setting
+                // its options already throws.
+                ManagementOperationObserver maga = new ManagementOperationObserver();
+
+                ConnectionOptions ops = new ConnectionOptions();
+                ops.EnablePrivileges = true;
+                ManagementScope msc = new ManagementScope(@"root\CIMV2", ops);
                 WqlEventQuery q = new WqlEventQuery();
                 q.EventClassName = "__InstanceModificationEvent";
                 // WMI checks for changes once per second, so a disc change may be reported up to a

@@ -1,3 +1,6 @@
+using System;
+using System.Runtime.InteropServices;
+
 namespace SelviTor.GarsaRio
 {
     /// <summary>
@@ -13,6 +16,7 @@ namespace SelviTor.GarsaRio
         {
             m_pImage = pImage;
             m_ManagedHandler = new ManagedEventHandler();
+            m_pImage->SetEventHandler(m_ManagedHandler.GetNativeEventHandler());
         }
 
         public unsafe QUASAREN.BRADETOR.IAudioCDImage* GetPointer()
@@ -86,6 +90,173 @@ namespace SelviTor.GarsaRio
             {
                 m_ManagedHandler.m_OnAVStatusEventHandler = value;
             }
+        }
+
+        public virtual unsafe uint ImageID
+        {
+            get
+            {
+                return m_pImage->GetImageID();
+            }
+            set
+            {
+                m_pImage->SetImageID(value);
+            }
+        }
+
+        public virtual unsafe uint WriteSpeed
+        {
+            get
+            {
+                return m_pImage->GetWriteSpeed();
+            }
+            set
+            {
+                m_pImage->SetWriteSpeed(value);
+            }
+        }
+
+        public virtual unsafe IAudioCDImage.eAudioWriteMode AudioWriteMode
+        {
+            get
+            {
+                return (IAudioCDImage.eAudioWriteMode)m_pImage->GetAudioWriteMode();
+            }
+            set
+            {
+                m_pImage->SetAudioWriteMode((int)value);
+            }
+        }
+
+        public virtual unsafe bool CloseDisc
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return m_pImage->GetCloseDisc() != 0;
+            }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set
+            {
+                m_pImage->SetCloseDisc(value ? 1 : 0);
+            }
+        }
+
+        public virtual unsafe bool TestMode
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return m_pImage->GetTestMode() != 0;
+            }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set
+            {
+                m_pImage->SetTestMode(value ? 1 : 0);
+            }
+        }
+
+        public virtual unsafe bool BufferProtect
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return m_pImage->GetBufferProtect() != 0;
+            }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set
+            {
+                m_pImage->SetBufferProtect(value ? 1 : 0);
+            }
+        }
+
+        public virtual unsafe bool CacheMode
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return m_pImage->GetCacheMode() != 0;
+            }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set
+            {
+                m_pImage->SetCacheMode(value ? 1 : 0);
+            }
+        }
+
+        public virtual unsafe string CacheFolder
+        {
+            get
+            {
+                return Marshal.PtrToStringUni(new IntPtr(m_pImage->GetCacheFolder()));
+            }
+            set
+            {
+                fixed (char* p = value)
+                {
+                    m_pImage->SetCacheFolder(p);
+                }
+            }
+        }
+
+        public virtual unsafe void CancelWrite()
+        {
+            m_pImage->CancelWrite();
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual unsafe bool WriteDisc(IDevice device)
+        {
+            return m_pImage->WriteDisc(((Device)device).GetPointer()) != 0;
+        }
+
+        public virtual unsafe IWriteError GetWriteError()
+        {
+            return new WriteError(m_pImage->GetWriteError());
+        }
+
+        public virtual unsafe int InsertTrack(string filename, int track)
+        {
+            fixed (char* p = filename)
+            {
+                return m_pImage->InsertTrack(p, track);
+            }
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual unsafe bool RemoveTrack(int track)
+        {
+            return m_pImage->RemoveTrack(track) != 0;
+        }
+
+        public virtual unsafe int GetTrackCount()
+        {
+            return m_pImage->GetTrackCount();
+        }
+
+        public virtual unsafe string GetTrackFileName(int track)
+        {
+            return Marshal.PtrToStringUni(new IntPtr(m_pImage->GetTrackFileName(track)));
+        }
+
+        public virtual unsafe IAudioCDImage.eAudioFileType GetTrackAudioFileType(int track)
+        {
+            return (IAudioCDImage.eAudioFileType)m_pImage->GetTrackAudioFileType(track);
+        }
+
+        public virtual unsafe uint GetTrackSizeBlocks(int track)
+        {
+            return m_pImage->GetTrackSizeBlocks(track);
+        }
+
+        public virtual unsafe void ClearTracks()
+        {
+            m_pImage->ClearTracks();
+        }
+
+        public virtual unsafe uint GetImageSizeBlocks()
+        {
+            return m_pImage->GetImageSizeBlocks();
         }
     }
 }

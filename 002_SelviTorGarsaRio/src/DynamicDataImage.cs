@@ -1,11 +1,12 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace SelviTor.GarsaRio
 {
     internal partial class DynamicDataImage : IDynamicDataImage, IDisposable
     {
         /// <summary>
-        /// The other part of this partial class sets these fields and defines Dispose(bool).
+        /// The constructor sets these fields; Dispose(bool) releases the native image.
         /// </summary>
         private unsafe QUASAREN.BRADETOR.IDynamicDataImage* m_pImage;
         private IFileLayout m_mpFileLayout;
@@ -16,6 +17,20 @@ namespace SelviTor.GarsaRio
         /// properties.
         /// </summary>
         private ManagedEventHandler m_ManagedHandler;
+
+        /// <summary>
+        /// Wraps a native image made by the engine; the image sends its layout events to this
+        /// wrapper's handler.
+        /// </summary>
+        internal unsafe DynamicDataImage(QUASAREN.BRADETOR.IDynamicDataImage* pImage)
+        {
+            m_pImage = pImage;
+            m_ManagedHandler = new ManagedEventHandler();
+            m_pImage->SetEventHandler(m_ManagedHandler.GetNativeEventHandler());
+            m_mpFileLayout = new FileLayout(m_pImage->GetFileLayout());
+            m_mpVolumeInfo = new VolumeInfo(m_pImage->GetVolumeInfo());
+            m_mpBootOptions = new BootOptions(m_pImage->GetBootOptions());
+        }
 
         public unsafe QUASAREN.BRADETOR.IDynamicDataImage* GetPointer()
         {
@@ -113,6 +128,131 @@ namespace SelviTor.GarsaRio
             }
         }
 
+        public virtual unsafe bool BufferProtect
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return m_pImage->GetBufferProtect() != 0;
+            }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set
+            {
+                m_pImage->SetBufferProtect(value ? 1 : 0);
+            }
+        }
+
+        public virtual unsafe uint WriteSpeed
+        {
+            get
+            {
+                return m_pImage->GetWriteSpeed();
+            }
+            set
+            {
+                m_pImage->SetWriteSpeed(value);
+            }
+        }
+
+        public virtual unsafe IDynamicDataImage.eDynamicWriteMode DynamicWriteMode
+        {
+            get
+            {
+                return (IDynamicDataImage.eDynamicWriteMode)m_pImage->GetDynamicWriteMode();
+            }
+            set
+            {
+                m_pImage->SetDynamicWriteMode((int)value);
+            }
+        }
+
+        public virtual unsafe uint ImageID
+        {
+            get
+            {
+                return m_pImage->GetImageID();
+            }
+            set
+            {
+                m_pImage->SetImageID(value);
+            }
+        }
+
+        public virtual unsafe bool UseLongJolietNames
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return m_pImage->GetUseLongJolietNames() != 0;
+            }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set
+            {
+                m_pImage->SetUseLongJolietNames(value ? 1 : 0);
+            }
+        }
+
+        public virtual unsafe IDataImage.eVolumeType VolumeType
+        {
+            get
+            {
+                return (IDataImage.eVolumeType)m_pImage->GetVolumeType();
+            }
+            set
+            {
+                m_pImage->SetVolumeType((int)value);
+            }
+        }
+
+        public virtual unsafe IDataImage.eISOLevel ISOLevel
+        {
+            get
+            {
+                return (IDataImage.eISOLevel)m_pImage->GetISOLevel();
+            }
+            set
+            {
+                m_pImage->SetISOLevel((int)value);
+            }
+        }
+
+        public virtual unsafe bool UseVersionDelimiter
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return m_pImage->GetUseVersionDelimiter() != 0;
+            }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set
+            {
+                m_pImage->SetUseVersionDelimiter(value ? 1 : 0);
+            }
+        }
+
+        public virtual unsafe bool UseFileDates
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return m_pImage->GetUseFileDates() != 0;
+            }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set
+            {
+                m_pImage->SetUseFileDates(value ? 1 : 0);
+            }
+        }
+
+        public virtual unsafe bool IsImported
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return m_pImage->GetIsImported() != 0;
+            }
+        }
+
         /// <summary>
         /// Returns the stored wrapper as is, without creating a new one on each call.
         /// </summary>
@@ -131,9 +271,101 @@ namespace SelviTor.GarsaRio
             return m_mpBootOptions;
         }
 
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual unsafe bool IsBootable()
+        {
+            return m_pImage->IsBootable() != 0;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual unsafe bool SetBootable([MarshalAs(UnmanagedType.U1)] bool enableBoot)
+        {
+            return m_pImage->SetBootable(enableBoot ? 1 : 0) != 0;
+        }
+
+        public virtual unsafe IWriteError GetWriteError()
+        {
+            return new WriteError(m_pImage->GetWriteError());
+        }
+
+        public virtual unsafe IImportError GetImportError()
+        {
+            return new ImportError(m_pImage->GetImportError());
+        }
+
+        public virtual unsafe uint GetBlockSize()
+        {
+            return m_pImage->GetBlockSize();
+        }
+
+        public virtual unsafe uint GetCurrentSizeBlocks()
+        {
+            return m_pImage->GetCurrentSizeBlocks();
+        }
+
+        public virtual unsafe ulong GetCurrentSizeBytes()
+        {
+            return m_pImage->GetCurrentSizeBytes();
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual unsafe bool ImportDiscSession(IDevice device, IDataImage.eVolumeType type, Int32 session)
+        {
+            return m_pImage->ImportDiscSession(((Device)device).GetPointer(), (int)type, session) != 0;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual unsafe bool OpenDiscSession(IDevice device)
+        {
+            return m_pImage->OpenDiscSession(((Device)device).GetPointer()) != 0;
+        }
+
         /// <summary>
-        /// Cleanup happens in Dispose(true) in the other part; finalization is suppressed
-        /// afterwards.
+        /// The box holds a DateTime; null comes back when no session is open.
+        /// </summary>
+        public virtual unsafe IDataItem CreateDataFile(string imagePath, ValueType fileDateTime)
+        {
+            fixed (char* p = imagePath)
+            {
+                return DataItem.Wrap(m_pImage->CreateDataFile(p, ((DateTime)fileDateTime).ToFileTime()));
+            }
+        }
+
+        public virtual unsafe uint WriteDataFile(IDataItem file, byte[] byteArray, uint bufferSize)
+        {
+            fixed (byte* p = byteArray)
+            {
+                return m_pImage->WriteDataFile(((DataItem)file).GetPointer(), p, bufferSize);
+            }
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual unsafe bool CloseDataFile(IDataItem file)
+        {
+            return m_pImage->CloseDataFile(((DataItem)file).GetPointer()) != 0;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual unsafe bool CloseDiscSession([MarshalAs(UnmanagedType.U1)] bool closeDisc)
+        {
+            return m_pImage->CloseDiscSession(closeDisc ? 1 : 0) != 0;
+        }
+
+        /// <summary>
+        /// Releases the native image, with its layout, items and data files, and the event handler.
+        /// </summary>
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
+        {
+            if (bDisposing && m_pImage != null)
+            {
+                m_pImage->Release();
+                m_pImage = null;
+                m_ManagedHandler.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Cleanup happens in Dispose(true); finalization is suppressed afterwards.
         /// </summary>
         public void Dispose()
         {

@@ -31,6 +31,31 @@ namespace SelviTor.GarsaRio
             return m_pSessionInfo;
         }
 
+        /// <summary>
+        /// The first session on the disc, as read by IDevice.ReadSessionInfo
+        /// </summary>
+        public unsafe int FirstSession
+        {
+            get { return m_pSessionInfo->GetFirstSession(); }
+        }
+
+        /// <summary>
+        /// The last session on the disc, as read by IDevice.ReadSessionInfo
+        /// </summary>
+        public unsafe int LastSession
+        {
+            get { return m_pSessionInfo->GetLastSession(); }
+        }
+
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
+        {
+            if (m_pSessionInfo != null)
+            {
+                m_pSessionInfo->Release();
+                m_pSessionInfo = null;
+            }
+        }
+
         public void Dispose()
         {
             Dispose(true);
@@ -59,6 +84,47 @@ namespace SelviTor.GarsaRio
         internal unsafe QUASAREN.BRADETOR.ITrackInfo* GetPointer()
         {
             return m_pTrackInfo;
+        }
+
+        /// <summary>
+        /// The track number, as read by IDevice.ReadTrackInfo
+        /// </summary>
+        public unsafe int TrackNumber
+        {
+            get { return m_pTrackInfo->GetTrackNumber(); }
+        }
+
+        /// <summary>
+        /// The session that holds the track
+        /// </summary>
+        public unsafe int SessionNumber
+        {
+            get { return m_pTrackInfo->GetSessionNumber(); }
+        }
+
+        /// <summary>
+        /// The first block of the track
+        /// </summary>
+        public unsafe uint Address
+        {
+            get { return m_pTrackInfo->GetAddress(); }
+        }
+
+        /// <summary>
+        /// The size of the track in blocks
+        /// </summary>
+        public unsafe uint Size
+        {
+            get { return m_pTrackInfo->GetSize(); }
+        }
+
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
+        {
+            if (m_pTrackInfo != null)
+            {
+                m_pTrackInfo->Release();
+                m_pTrackInfo = null;
+            }
         }
 
         public void Dispose()
@@ -188,6 +254,52 @@ namespace SelviTor.GarsaRio
             return 1;
         }
 
+        unsafe void ReleaseEngine()
+        {
+            m_pDVDEngine->Release();
+        }
+
+        /// <summary>
+        /// Returns the number of devices
+        /// </summary>
+        public unsafe int GetDeviceCount()
+        {
+            return m_pDVDEngine->GetDeviceCount();
+        }
+
+        /// <summary>
+        /// Returns the device at index, or null when there is none
+        /// </summary>
+        public unsafe IDevice GetDevice(int index)
+        {
+            QUASAREN.BRADETOR.IDevice* pDevice = m_pDVDEngine->GetDevice(index);
+            return pDevice == null ? null : new Device(pDevice);
+        }
+
+        /// <summary>
+        /// Creates a data image
+        /// </summary>
+        public unsafe IDataImage CreateDataImage()
+        {
+            return new DataImage(m_pDVDEngine->CreateDataImage());
+        }
+
+        /// <summary>
+        /// Creates a dynamic data image
+        /// </summary>
+        public unsafe IDynamicDataImage CreateDynamicDataImage()
+        {
+            return new DynamicDataImage(m_pDVDEngine->CreateDynamicDataImage());
+        }
+
+        /// <summary>
+        /// Creates an audio CD image
+        /// </summary>
+        public unsafe IAudioCDImage CreateAudioCDImage()
+        {
+            return new AudioCDImage(m_pDVDEngine->CreateAudioCDImage());
+        }
+
         /// <summary>
         /// Protected internal implementation of Dispose pattern
         /// </summary>
@@ -228,6 +340,26 @@ namespace SelviTor.GarsaRio
         {
             m_pStatus = pStatus;
         }
+
+        public virtual unsafe Int32 GetTrackNumber()
+        {
+            return m_pStatus->GetTrackNumber();
+        }
+
+        public virtual unsafe uint GetFileCount()
+        {
+            return m_pStatus->GetFileCount();
+        }
+
+        public virtual unsafe uint GetFileIndex()
+        {
+            return m_pStatus->GetFileIndex();
+        }
+
+        public virtual unsafe string GetFileName()
+        {
+            return Marshal.PtrToStringUni(new IntPtr(m_pStatus->GetFileName()));
+        }
     }
 
     internal partial class WriteStatus : IWriteStatus
@@ -237,6 +369,51 @@ namespace SelviTor.GarsaRio
         public unsafe WriteStatus(QUASAREN.BRADETOR.IWriteStatus* pStatus)
         {
             m_pStatus = pStatus;
+        }
+
+        public virtual unsafe Int32 GetImageProgress()
+        {
+            return m_pStatus->GetImageProgress();
+        }
+
+        public virtual unsafe uint GetImageBlocksWritten()
+        {
+            return m_pStatus->GetImageBlocksWritten();
+        }
+
+        public virtual unsafe uint GetImageTotalBlocks()
+        {
+            return m_pStatus->GetImageTotalBlocks();
+        }
+
+        public virtual unsafe Int32 GetCurrentTrack()
+        {
+            return m_pStatus->GetCurrentTrack();
+        }
+
+        public virtual unsafe Int32 GetTrackCount()
+        {
+            return m_pStatus->GetTrackCount();
+        }
+
+        public virtual unsafe Int32 GetTrackProgress()
+        {
+            return m_pStatus->GetTrackProgress();
+        }
+
+        public virtual unsafe uint GetTrackBlocksWritten()
+        {
+            return m_pStatus->GetTrackBlocksWritten();
+        }
+
+        public virtual unsafe uint GetTrackTotalBlocks()
+        {
+            return m_pStatus->GetTrackTotalBlocks();
+        }
+
+        public virtual unsafe IWriteStatus.eWriteStatusCode GetWriteStatusCode()
+        {
+            return (IWriteStatus.eWriteStatusCode)m_pStatus->GetWriteStatusCode();
         }
     }
 
@@ -262,6 +439,16 @@ namespace SelviTor.GarsaRio
         {
             m_pError = pError;
         }
+
+        public virtual unsafe string GetErrorMsg()
+        {
+            return Marshal.PtrToStringUni(new IntPtr(m_pError->GetErrorMsg()));
+        }
+
+        public virtual unsafe IImportError.eImportErrorCode GetImportErrorCode()
+        {
+            return (IImportError.eImportErrorCode)m_pError->GetImportErrorCode();
+        }
     }
 
     internal partial class DVDLayoutError : IDVDLayoutError
@@ -282,6 +469,16 @@ namespace SelviTor.GarsaRio
         {
             m_pError = pError;
         }
+
+        public virtual unsafe string GetErrorMsg()
+        {
+            return Marshal.PtrToStringUni(new IntPtr(m_pError->GetErrorMsg()));
+        }
+
+        public virtual unsafe IDVDLayoutError.eDVDLayoutErrorCode GetDVDLayoutErrorCode()
+        {
+            return (IDVDLayoutError.eDVDLayoutErrorCode)m_pError->GetDVDLayoutErrorCode();
+        }
     }
 
     internal partial class FileError : IFileError
@@ -291,6 +488,26 @@ namespace SelviTor.GarsaRio
         public unsafe FileError(QUASAREN.BRADETOR.IFileError* pError)
         {
             m_pError = pError;
+        }
+
+        public virtual unsafe string GetErrorMsg()
+        {
+            return Marshal.PtrToStringUni(new IntPtr(m_pError->GetErrorMsg()));
+        }
+
+        public virtual unsafe IFileError.eFileErrorCode GetFileErrorCode()
+        {
+            return (IFileError.eFileErrorCode)m_pError->GetFileErrorCode();
+        }
+
+        public virtual unsafe string GetFileName()
+        {
+            return Marshal.PtrToStringUni(new IntPtr(m_pError->GetFileName()));
+        }
+
+        public virtual unsafe uint GetSystemErrorCode()
+        {
+            return m_pError->GetSystemErrorCode();
         }
     }
 
@@ -312,6 +529,26 @@ namespace SelviTor.GarsaRio
         {
             m_pError = pError;
         }
+
+        public virtual unsafe string GetErrorContextMsg()
+        {
+            return Marshal.PtrToStringUni(new IntPtr(m_pError->GetErrorContextMsg()));
+        }
+
+        public virtual unsafe string GetSenseErrorMsg()
+        {
+            return Marshal.PtrToStringUni(new IntPtr(m_pError->GetSenseErrorMsg()));
+        }
+
+        public virtual unsafe IDeviceError.eDeviceErrorCode GetDeviceErrorCode()
+        {
+            return (IDeviceError.eDeviceErrorCode)m_pError->GetDeviceErrorCode();
+        }
+
+        public virtual unsafe string GetSenseString()
+        {
+            return Marshal.PtrToStringUni(new IntPtr(m_pError->GetSenseString()));
+        }
     }
 
     internal partial class WriteError : IWriteError
@@ -331,6 +568,31 @@ namespace SelviTor.GarsaRio
         public unsafe void SetPointer(QUASAREN.BRADETOR.IWriteError* pError)
         {
             m_pError = pError;
+        }
+
+        public virtual unsafe string GetErrorMsg()
+        {
+            return Marshal.PtrToStringUni(new IntPtr(m_pError->GetErrorMsg()));
+        }
+
+        public virtual unsafe IWriteError.eWriteErrorCode GetWriteErrorCode()
+        {
+            return (IWriteError.eWriteErrorCode)m_pError->GetWriteErrorCode();
+        }
+
+        public virtual unsafe IDeviceError GetDeviceError()
+        {
+            return new DeviceError(m_pError->GetDeviceError());
+        }
+
+        public virtual unsafe IFileError GetFileError()
+        {
+            return new FileError(m_pError->GetFileError());
+        }
+
+        public virtual unsafe uint GetSystemErrorCode()
+        {
+            return m_pError->GetSystemErrorCode();
         }
     }
     internal partial class NativeEventHandlerPtr : IDisposable

@@ -102,6 +102,7 @@ namespace QUASAREN.BRADETOR
         public int m_eCode;
         public char* m_sContextMsg;
         public char* m_sSenseMsg;
+        public char* m_sSenseString;
 
         public int GetDeviceErrorCode() { return m_eCode; }
         public char* GetErrorContextMsg() { return m_sContextMsg; }
@@ -110,9 +111,10 @@ namespace QUASAREN.BRADETOR
         /// <summary>
         /// The sense key, ASC and ASCQ that the code packs, as hex bytes.
         /// </summary>
-        public char* GetSenseString(NativeObject owner)
+        public char* GetSenseString()
         {
-            return owner.Str(string.Format("{0:X2} {1:X2} {2:X2}", (m_eCode >> 16) & 0xFF, (m_eCode >> 8) & 0xFF, m_eCode & 0xFF));
+            Native.SetString(ref m_sSenseString, string.Format("{0:X2} {1:X2} {2:X2}", (m_eCode >> 16) & 0xFF, (m_eCode >> 8) & 0xFF, m_eCode & 0xFF));
+            return m_sSenseString;
         }
 
         public void Set(SelviTor.GarsaRio.IDeviceError.eDeviceErrorCode code, string context, string sense)
