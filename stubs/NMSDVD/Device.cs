@@ -72,8 +72,8 @@ namespace QUASAREN.BRADETOR
             I.m_pEventHandler = pHandler;
         }
 
-        public char* GetVendor() { return I.Str("QUASAREN"); }
-        public char* GetModel() { return I.Str("DVDRW BRADETOR-16"); }
+        public char* GetVendor() { return I.Str("STANDIN"); }
+        public char* GetModel() { return I.Str("DVD-RW DRIVE"); }
         public char* GetFirmwareVersion() { return I.Str("1.07"); }
         public char* GetDriveLetter() { return I.Str("E"); }
         public int GetDeviceIndex() { return 0; }
