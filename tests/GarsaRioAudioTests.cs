@@ -138,5 +138,24 @@ namespace Tests
             Assert.False(image.WriteDisc(device));
             Assert.Equal(IWriteError.eWriteErrorCode.weNoMedia, code);
         }
+
+        [Fact]
+        public void NoTracksOrAClosedDiscRefuseTheWrite()
+        {
+            IAudioCDImage image = m_Engine.CreateAudioCDImage();
+            IWriteError.eWriteErrorCode code = IWriteError.eWriteErrorCode.weNoError;
+            image.OnWriteErrorEvent = (s, e) => code = e.error.GetWriteErrorCode();
+            IDevice device = m_Engine.GetDevice(0);
+            Assert.False(image.WriteDisc(device));
+            Assert.Equal(IWriteError.eWriteErrorCode.weNoTracksToWrite, code);
+
+            image.InsertTrack(WriteWav(m_Folder, "one.wav", 1), 0);
+            image.CloseDisc = true;
+            Assert.True(image.WriteDisc(device));
+            Assert.False(image.WriteDisc(device));
+            Assert.Equal(IWriteError.eWriteErrorCode.weImageExceedsFreeSpace, code);
+            Assert.Equal(IDiscInfo.eDiscStatus.dsComplete, device.GetDiscInfo().GetDiscStatus());
+            Assert.Equal(1, device.GetDiscInfo().GetSessionCount());
+        }
     }
 }

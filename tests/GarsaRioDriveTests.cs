@@ -31,6 +31,8 @@ namespace Tests
         {
             m_Engine.LicenseCode = "ABCDEFGHIJKLMNOPQRSTU";
             Assert.Equal("Trial License", m_Engine.LicenseCode);
+            m_Engine.Dispose();
+            m_Engine.Dispose();
         }
 
         [Fact]
@@ -98,6 +100,7 @@ namespace Tests
             List<OnEraseStatusEventArgs.eEraseStatusCode> statuses = new List<OnEraseStatusEventArgs.eEraseStatusCode>();
             List<int> progress = new List<int>();
             device.OnEraseStatusEvent = (s, e) => { statuses.Add(e.status); progress.Add(e.progress); };
+            m_Engine.GetDevice(0);
             Assert.True(device.EraseDisc(true, 0));
             Assert.Equal(OnEraseStatusEventArgs.eEraseStatusCode.esEraseComplete, statuses.Last());
             Assert.Equal(progress.OrderBy(p => p), progress);

@@ -162,6 +162,10 @@ namespace Tests
 
             Assert.Equal(new[] { 0x8 }, inserted);
             Assert.Equal(new[] { 0x10 }, removed);
+
+            Assert.Throws<CDEventHandler.DeviceVolumeMonitorException>(() => new CDEventHandler.DeviceVolumeMonitor(IntPtr.Zero));
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         // M4

@@ -316,7 +316,7 @@ namespace AlnoZa.MediaUtils
             {
                 if (!fDisposed)
                 {
-                    if (fInternal.Handle != IntPtr.Zero)
+                    if (fInternal != null && fInternal.Handle != IntPtr.Zero)
                     {
                         fInternal.ReleaseHandle();
                         fInternal = null;

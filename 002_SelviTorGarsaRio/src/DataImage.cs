@@ -568,7 +568,8 @@ namespace SelviTor.GarsaRio
         }
 
         /// <summary>
-        /// Releases the native image, with its layout and items, and the event handler.
+        /// Releases the native image, with its layout and items; the event handler's Dispose releases
+        /// nothing, so its native handler stays allocated.
         /// </summary>
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
         {

@@ -184,6 +184,7 @@ namespace SelviTor.GarsaRio
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual unsafe bool EraseDisc([MarshalAs(UnmanagedType.U1)] bool quickErase, uint writeSpeedKbs)
         {
+            m_pDevice->SetEventHandler(m_ManagedHandler.GetNativeEventHandler());
             return m_pDevice->EraseDisc(quickErase ? 1 : 0, writeSpeedKbs) != 0;
         }
 

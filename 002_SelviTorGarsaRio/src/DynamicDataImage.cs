@@ -352,7 +352,8 @@ namespace SelviTor.GarsaRio
         }
 
         /// <summary>
-        /// Releases the native image, with its layout, items and data files, and the event handler.
+        /// Releases the native image, with its layout, items and data files; the event handler's Dispose
+        /// releases nothing, so its native handler stays allocated.
         /// </summary>
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
         {

@@ -256,7 +256,11 @@ namespace SelviTor.GarsaRio
 
         unsafe void ReleaseEngine()
         {
-            m_pDVDEngine->Release();
+            if (m_pDVDEngine != null)
+            {
+                m_pDVDEngine->Release();
+                m_pDVDEngine = null;
+            }
         }
 
         /// <summary>

@@ -49,6 +49,8 @@ namespace QUASAREN.BRADETOR
                 m_bCancel = false;
                 *m_pStatus = default(IWriteStatus);
                 m_pError->m_eCode = (int)SelviTor.GarsaRio.IWriteError.eWriteErrorCode.weNoError;
+                Native.SetString(ref m_pError->m_sErrorMsg, null);
+                m_pError->m_FileError.Set(SelviTor.GarsaRio.IFileError.eFileErrorCode.feNoError, null, null);
                 if (pDevice == null || !pDevice->IsLoaded())
                 {
                     m_pError->Raise(m_pEventHandler, m_nImageID, SelviTor.GarsaRio.IWriteError.eWriteErrorCode.weNoMedia, "No medium in the drive.");
@@ -82,6 +84,16 @@ namespace QUASAREN.BRADETOR
                     starts.Add(m_pStatus->m_nImageTotalBlocks);
                     m_pStatus->m_nImageTotalBlocks += (uint)(data.Length / Disc.AudioBlockSize);
                     sources.Add(new MemoryStream(data));
+                }
+                if (sources.Count == 0)
+                {
+                    m_pError->Raise(m_pEventHandler, m_nImageID, SelviTor.GarsaRio.IWriteError.eWriteErrorCode.weNoTracksToWrite, "The image holds no tracks to write.");
+                    return false;
+                }
+                if (m_pStatus->m_nImageTotalBlocks > pDevice->GetDisc().FreeBlocks)
+                {
+                    m_pError->Raise(m_pEventHandler, m_nImageID, SelviTor.GarsaRio.IWriteError.eWriteErrorCode.weImageExceedsFreeSpace, "The image does not fit in the free space of the disc.");
+                    return false;
                 }
                 m_pStatus->m_nTrackCount = sources.Count;
                 if (m_pStatus->Raise(m_pEventHandler, m_nImageID, WriteStatus.wsPreparingImage) || m_bCancel)

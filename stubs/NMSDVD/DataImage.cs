@@ -187,6 +187,7 @@ namespace QUASAREN.BRADETOR
             m_bCancel = false;
             *m_pStatus = default(IWriteStatus);
             m_pWriteError->m_eCode = (int)WriteErrorCode.weNoError;
+            Native.SetString(ref m_pWriteError->m_sErrorMsg, null);
             m_pWriteError->m_FileError.Set(SelviTor.GarsaRio.IFileError.eFileErrorCode.feNoError, null, null);
             List<Stream> opened = new List<Stream>();
             try
@@ -351,7 +352,7 @@ namespace QUASAREN.BRADETOR
                     Native.SetString(ref m_pVolumeInfo->m_sVolumeID, reader.VolumeLabel);
                 }
             }
-            catch (IOException e)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
                 m_pImportError->Set(ImportErrorCode.impFileOpenError, e.Message);
                 return false;

@@ -117,7 +117,7 @@ namespace QUASAREN.BRADETOR
         public uint GetCurrentReadSpeed() { return GetMaxReadSpeed(); }
         public uint GetMaxWriteSpeed() { return s_WriteSpeeds[0]; }
         public int GetWriteSpeedCount() { return s_WriteSpeeds.Length; }
-        public uint GetWriteSpeedValue(int index) { return s_WriteSpeeds[index]; }
+        public uint GetWriteSpeedValue(int index) { return index < 0 || index >= s_WriteSpeeds.Length ? 0 : s_WriteSpeeds[index]; }
 
         /// <summary>
         /// The speed as a multiple of the 1x rate of the loaded media: the DVD in the tray, else CD.

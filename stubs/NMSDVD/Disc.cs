@@ -107,7 +107,7 @@ namespace QUASAREN.BRADETOR
                 }
             }
             Tracks.AddRange(written);
-            Closed = close;
+            Closed |= close;
             Save();
             return true;
         }
