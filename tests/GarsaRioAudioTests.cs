@@ -68,13 +68,14 @@ namespace Tests
 
             List<string> av = new List<string>();
             List<IWriteStatus.eWriteStatusCode> statuses = new List<IWriteStatus.eWriteStatusCode>();
-            image.OnAVStatusEvent = (s, e) => av.Add(e.track + " " + e.progress + " " + e.filename);
+            image.OnAVStatusEvent = (s, e) => av.Add(e.status + " " + e.track + " " + e.progress + " " + e.filename);
             image.OnWriteStatusEvent = (s, e) => statuses.Add(e.status.GetWriteStatusCode());
             IDevice device = m_Engine.GetDevice(0);
             Assert.True(image.WriteDisc(device));
 
-            Assert.Contains("1 100 " + first, av);
-            Assert.Contains("2 100 " + second, av);
+            Assert.Contains("avsDecodeStarted 1 0 " + first, av);
+            Assert.Contains("avsDecodeComplete 1 100 " + first, av);
+            Assert.Contains("avsDecodeComplete 2 100 " + second, av);
             Assert.Equal(IWriteStatus.eWriteStatusCode.wsPreparingImage, statuses.First());
             Assert.Contains(IWriteStatus.eWriteStatusCode.wsWriting, statuses);
             Assert.Equal(IWriteStatus.eWriteStatusCode.wsWriteSuccess, statuses.Last());

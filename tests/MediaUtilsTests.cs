@@ -219,9 +219,12 @@ namespace Tests
 
             var empty = WithBox(() => MediaFunctions.CheckOutputFolder(""));
             var uncreatable = WithBox(() => MediaFunctions.CheckOutputFolder(underFile));
+            // DriveInfo answers no drive for a relative path (issue 17).
+            var relative = WithBox(() => MediaFunctions.CheckOutputFolder("relative-out"));
 
             Assert.Equal((false, CommonData.Error, CommonData.OutputPathEmpty), empty);
             Assert.Equal((false, CommonData.Error, underFile + "\n" + CommonData.OutputFolderNotExist), uncreatable);
+            Assert.Equal((false, CommonData.Error, "relative-out\n" + CommonData.OutputFolderNotExist), relative);
         }
 
         // M6
@@ -270,9 +273,9 @@ namespace Tests
         {
             string path = Path.Combine(m_Folder, "profiles.xml");
             File.WriteAllText(path,
-                "<ProfileSet><Profile><Name>Phone</Name><Description>Small screen</Description>" +
+                "<ProfileSet><Profile><Name>Phone</Name><Description>Small screen</Description><Comment>For phones</Comment>" +
                 "<VideoBitrate>768</VideoBitrate><AudioBitrate>128</AudioBitrate><AudioFrequency>44100</AudioFrequency>" +
-                "<AudioChannels>2</AudioChannels><FrameRate>25</FrameRate><FrameWidth>320</FrameWidth>" +
+                "<AudioChannels>2</AudioChannels><FrameRate>29.97</FrameRate><FrameWidth>320</FrameWidth>" +
                 "<FrameHeight>240</FrameHeight><AudioFormat>3</AudioFormat><VideoType>4</VideoType></Profile>" +
                 "<Profile><Name>Audio only</Name></Profile></ProfileSet>");
 
@@ -282,7 +285,7 @@ namespace Tests
             Preset phone = presets[0];
             Assert.Equal("Small screen", phone.Description);
             Assert.Equal(
-                new object[] { 768, 128, 44100, 2, 25.0, 320, 240, 3, 4 },
+                new object[] { 768, 128, 44100, 2, 29.97, 320, 240, 3, 4 },
                 new object[] { phone.Bitrate, phone.Audiobitrate, phone.Audiofrequency, phone.Audiochannels, phone.Fps, phone.Width, phone.Height, phone.Audioformat, phone.Videoformat });
         }
 

@@ -19,29 +19,30 @@ namespace AlnoZa.MediaUtils
         {
             string ErrorMessage = "";
 
-            // Only an empty string is rejected here; a null path reaches DriveInfo, which throws.
+            // Only an empty string is rejected here; a null path, or one that DriveInfo can't
+            // answer (a network share, a relative path), fails the check below.
             if (path == "")
             {
                 ErrorMessage = CommonData.OutputPathEmpty;
             }
             else
             {
-                // Writing to an optical drive is refused before any folder creation is tried.
-                if (new DriveInfo(path).DriveType == DriveType.CDRom)
+                try
                 {
-                    ErrorMessage = CommonData.UnableCreateOnCD;
-                }
-                else
-                {
-                    try
+                    // Writing to an optical drive is refused before any folder creation is tried.
+                    if (new DriveInfo(path).DriveType == DriveType.CDRom)
+                    {
+                        ErrorMessage = CommonData.UnableCreateOnCD;
+                    }
+                    else
                     {
                         // Creates the folder if missing; an existing folder passes without change.
                         DirectoryInfo di = Directory.CreateDirectory(path);
                     }
-                    catch (Exception)
-                    {
-                        ErrorMessage = path + "\n" + CommonData.OutputFolderNotExist;
-                    }
+                }
+                catch (Exception)
+                {
+                    ErrorMessage = path + "\n" + CommonData.OutputFolderNotExist;
                 }
             }
 

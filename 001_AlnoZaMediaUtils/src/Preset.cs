@@ -224,10 +224,9 @@ namespace AlnoZa.MediaUtils
                     cur.Audiochannels = Int32.Parse(elm.InnerText);
 
                 elm = node.SelectSingleNode("FrameRate");
-                // The frame rate is parsed as an integer, so a value like 29.97 in the file throws
-                // rather than loading.
+                // The frame rate may be fractional, such as 29.97, written with a point.
                 if (elm != null)
-                    cur.Fps = Int32.Parse(elm.InnerText);
+                    cur.Fps = Double.Parse(elm.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
                 elm = node.SelectSingleNode("FrameWidth");
                 if (elm != null)

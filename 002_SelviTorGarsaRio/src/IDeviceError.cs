@@ -327,7 +327,7 @@ namespace SelviTor.GarsaRio
 			// =========================================================================
 			// Warnings
 			// =========================================================================
-			devWarning_EnclosureDegraded			= (0x00010B00),
+			devWarning_EnclosureDegraded			= (0x00010B02),
 			devWarning_TemperatureExceeded			= (0x00010B01),
 			devWarning_Generic						= (0x00010B00),
 

@@ -334,10 +334,6 @@ namespace SelviTor.GarsaRio
             }
         }
 
-        /// <summary>
-        /// The native status code is not copied into the args, so handlers see only the filename,
-        /// progress and track.
-        /// </summary>
         public unsafe void OnAVStatus(
    uint ulImageID,
    QUASAREN.BRADETOR.IAudioVideoSink.eAVStatusCode status,
@@ -350,6 +346,7 @@ namespace SelviTor.GarsaRio
             if (m_OnAVStatusEventHandler != null)
             {
                 m_OnAVStatusEventArgs.imageID = ulImageID;
+                m_OnAVStatusEventArgs.status = (OnAVStatusEventArgs.eAVStatusCode)status;
                 IntPtr ptr = new IntPtr(sFilename);
                 m_OnAVStatusEventArgs.filename = Marshal.PtrToStringUni(ptr);
                 m_OnAVStatusEventArgs.progress = nProgress;
